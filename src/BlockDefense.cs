@@ -16,6 +16,8 @@ namespace BlockDefense
         public BlockDefense()
         {
             Graphics = new GraphicsDeviceManager(this);
+            // The layout is drawn for an 800 x 600 back buffer.
+            Graphics.PreferredBackBufferHeight = 600;
             Content.RootDirectory = "Content";
             // GameLibrary owns the game state; this class only forwards the loop calls to it.
             Library = new GameLibrary();
@@ -83,9 +85,8 @@ namespace BlockDefense
             // Clearing every frame keeps moved sprites from leaving trails.
             GraphicsDevice.Clear(Color.Black);
 
-            // Deferred mode draws in call order and ignores each sprite's Depth; SaveState
-            // restores device state after End.
-            this.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            // Deferred mode draws in call order and ignores each sprite's Depth.
+            this.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             Library.Draw(gameTime, this.SpriteBatch);
 

@@ -464,15 +464,15 @@ namespace BlockDefense.Classes {
       // 3, 5... pixels further out, so the rows are spaced apart. Every row has a base at x 0 and
       // red, yellow and green shields at x 64, 82 and 100, all sized by the Base height.
       for (int i = 0; i < 4; ++i) {
-        Shields.Add(new Sprite(Textures["Base"], new Vector2(0, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
-        Shields.Add(new Sprite(Textures["RedShield"], new Vector2(64, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
-        Shields.Add(new Sprite(Textures["YellowShield"], new Vector2(82, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
-        Shields.Add(new Sprite(Textures["GreenShield"], new Vector2(100, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["Base"], new Vector2(0, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["RedShield"], new Vector2(64, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["YellowShield"], new Vector2(82, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["GreenShield"], new Vector2(100, cy - (Textures["Base"].Height) * (i + 1) - (2 * i + 1)), 0));
 
-        Shields.Add(new Sprite(Textures["Base"], new Vector2(0, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
-        Shields.Add(new Sprite(Textures["RedShield"], new Vector2(64, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
-        Shields.Add(new Sprite(Textures["YellowShield"], new Vector2(82, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
-        Shields.Add(new Sprite(Textures["GreenShield"], new Vector2(100, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["Base"], new Vector2(0, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["RedShield"], new Vector2(64, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["YellowShield"], new Vector2(82, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
+        Shields.Add(new Shield(Textures["GreenShield"], new Vector2(100, cy + (Textures["Base"].Height) * i + (2 * i + 1)), 0));
       }
       Asteroids.Clear();
 
