@@ -25,6 +25,8 @@ namespace BlockDefense.Stubs
         private static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
         [DllImport(SDL)]
         private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport(SDL)]
+        private static extern void SDL_JoystickUpdate();
 
         private IntPtr Joystick;
 
@@ -44,22 +46,36 @@ namespace BlockDefense.Stubs
         /// </summary>
         public void SetStickY(float y)
         {
-            SDL_JoystickSetVirtualAxis(Joystick, LeftStickY, (short)Math.Clamp(-y * 32768, -32768, 32767));
+            SetAxis(LeftStickY, (short)Math.Clamp(-y * 32768, -32768, 32767));
         }
 
         public void SetTrigger(bool pulled)
         {
-            SDL_JoystickSetVirtualAxis(Joystick, RightTrigger, pulled ? short.MaxValue : short.MinValue);
+            SetAxis(RightTrigger, pulled ? short.MaxValue : short.MinValue);
         }
 
         public void SetA(bool pressed)
         {
-            SDL_JoystickSetVirtualButton(Joystick, ButtonA, (byte)(pressed ? 1 : 0));
+            SetButton(ButtonA, pressed);
         }
 
         public void SetBack(bool pressed)
         {
-            SDL_JoystickSetVirtualButton(Joystick, ButtonBack, (byte)(pressed ? 1 : 0));
+            SetButton(ButtonBack, pressed);
+        }
+
+        // SDL applies a virtual controller's values when its joysticks update, which MonoGame
+        // does once a loop, not once an update: update them at once, so that no press is lost.
+        private void SetAxis(int axis, short value)
+        {
+            SDL_JoystickSetVirtualAxis(Joystick, axis, value);
+            SDL_JoystickUpdate();
+        }
+
+        private void SetButton(int button, bool pressed)
+        {
+            SDL_JoystickSetVirtualButton(Joystick, button, (byte)(pressed ? 1 : 0));
+            SDL_JoystickUpdate();
         }
     }
 }
