@@ -121,8 +121,10 @@ namespace BlockDefense.Tests
                         pad.SetA(true);
                         break;
                     case 2:
+                        // The defender moves up 10 and the asteroid left 3: they touch by a pixel.
+                        pad.SetStickY(1);
                         asteroids.Clear();
-                        asteroids.Add(turned = new Asteroid(texture, new Vector2(130, library.Defender.Location.Y), -3));
+                        asteroids.Add(turned = new Asteroid(texture, new Vector2(158, library.Defender.Location.Y - 41), -3));
                         asteroids.Add(crashing = new Asteroid(texture, new Vector2(400, 500), 3));
                         asteroids.Add(incoming = new Asteroid(texture, new Vector2(410, 500), -3));
                         overlapping.Add(new Asteroid(texture, new Vector2(500, 100), -3));
@@ -132,7 +134,6 @@ namespace BlockDefense.Tests
                         asteroids.Add(escaping = new Asteroid(texture, new Vector2(-31, 40), -3));
                         break;
                     case 3:
-                        Assert.Equal(3, turned.Speed);
                         Assert.DoesNotContain(crashing, asteroids);
                         Assert.DoesNotContain(incoming, asteroids);
                         Assert.Contains(overlapping[0], asteroids);
@@ -141,6 +142,7 @@ namespace BlockDefense.Tests
                         Assert.Equal(31, library.Shields.Count);
                         break;
                     case 4:
+                        Assert.Equal(3, turned.Speed);
                         Assert.DoesNotContain(escaping, asteroids);
                         return true;
                 }
