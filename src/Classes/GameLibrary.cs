@@ -332,9 +332,7 @@ namespace BlockDefense.Classes {
                 State = GameState.InGame;
                 break;
               case GameOverState.Menu:
-                // Time is set to 1000 on return to the menu so the next input is accepted at once.
-                // A held A press may therefore act on the menu straight away.
-                Time = 1000;
+                Time = 0;
                 State = GameState.Menu;
                 break;
               case GameOverState.Quit:

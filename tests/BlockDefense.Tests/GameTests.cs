@@ -195,11 +195,14 @@ namespace BlockDefense.Tests
         }
 
         [Fact]
-        public void LosingTheLastShieldOrBackEndsTheRunAndRetryStartsAnew()
+        public void LosingTheLastShieldOrBackEndsTheRunThenRetryOrMenu()
         {
             GameRun.Play((frame, library, pad) =>
             {
                 Texture2D texture = library.Textures["Asteroid"];
+
+                if (frame >= 40 && frame < 46)
+                    pad.SetA(true);
 
                 switch (frame)
                 {
@@ -225,9 +228,14 @@ namespace BlockDefense.Tests
                         pad.SetBack(true);
                         break;
                     case 20:
+                        pad.SetStickY(-1);
+                        break;
+                    case 60:
+                        // A held for 6 frames on Menu shows the title menu and starts nothing; A there starts.
+                        Assert.Equal(31, library.Shields.Count);
                         pad.SetA(true);
                         break;
-                    case 21:
+                    case 61:
                         Assert.Equal(32, library.Shields.Count);
                         return true;
                 }
