@@ -203,9 +203,9 @@ namespace BlockDefense.Classes {
           }
 
           // A held trigger spends 1 Power per frame and resets the spawn timer, so no asteroids
-          // spawn while the drive is held. The 2000 ms gate is met from the start because
-          // PowerTime only ever grows.
-          if (PowerTime > 2000 && gamepad.Triggers.Right > 0) {
+          // spawn while the drive is held and has power. The 2000 ms gate is met from the start
+          // because PowerTime only ever grows.
+          if (PowerTime > 2000 && gamepad.Triggers.Right > 0 && Power > 0) {
             Time = 0;
             --Power;
 

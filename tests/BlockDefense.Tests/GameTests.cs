@@ -172,22 +172,29 @@ namespace BlockDefense.Tests
                         library.Asteroids.Add(incoming = new Asteroid(texture, new Vector2(600, 100), -4));
                         break;
                     case 3:
-                        // No power: full speed. Turning one back gives power 2.
+                        // No power: full speed.
                         Assert.False(incoming.Slowed);
                         Assert.Equal(596, incoming.Location.X);
+                        break;
+                    case 50:
+                        // 768 ms into the run; turning one back gives power 2.
                         library.Asteroids.Add(new Asteroid(texture, new Vector2(130, library.Defender.Location.Y), -4));
                         break;
-                    case 4:
+                    case 51:
                         Assert.True(incoming.Slowed);
-                        Assert.Equal(594, incoming.Location.X);
+                        Assert.Equal(406, incoming.Location.X);
                         break;
-                    case 6:
+                    case 53:
                         // Drained at 1 a frame.
                         Assert.False(incoming.Slowed);
                         break;
                     case 90:
-                        // Past the 1 s spawn interval, and none spawned.
+                        // Past the 1 s spawn interval, but the drive reset it.
                         Assert.Equal(2, library.Asteroids.Count);
+                        break;
+                    case 130:
+                        // Held with no power, the drive no longer holds the spawns.
+                        Assert.Equal(3, library.Asteroids.Count);
                         return true;
                 }
                 return false;
