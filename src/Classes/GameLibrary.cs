@@ -108,9 +108,9 @@ namespace BlockDefense.Classes {
       GamePadState gamepad = GamePad.GetState(PlayerIndex.One);
 
       List<Sprite> remove = new List<Sprite>();
-      List<Sprite> a;
+      List<Sprite> crashed;
       Rectangle overlap;
-      Sprite r;
+      Sprite shield;
 
       switch (State) {
         case GameState.Menu:
@@ -244,27 +244,27 @@ namespace BlockDefense.Classes {
                 Power = 100;
             }
 
-            a = Asteroids.FindAll(
+            crashed = Asteroids.FindAll(
               delegate(Sprite s) {
                 // An asteroid already queued for removal this frame, or paired with one that is,
                 // is not matched again, so one crash is never scored twice.
                 bool rm = remove.Exists(delegate(Sprite t) { return t.Id == s.Id || t.Id == ast.Id; });
                 // Two asteroids count as colliding only when they travel in opposite directions or
                 // both travel right, so two incoming asteroids that overlap never pay out.
-                bool cn = Math.Sign(ast.Speed / ((Asteroid)s).Speed) == -1 || (Math.Sign(ast.Speed) == 1 && Math.Sign(((Asteroid)s).Speed) == 1);
+                bool canCollide = Math.Sign(ast.Speed / ((Asteroid)s).Speed) == -1 || (Math.Sign(ast.Speed) == 1 && Math.Sign(((Asteroid)s).Speed) == 1);
 
                 overlap = Rectangle.Intersect(s.Bounds, ast.Bounds);
 
-                return s.Id != ast.Id && cn != false && !rm && (overlap.Width != 0 || overlap.Height != 0);
+                return s.Id != ast.Id && canCollide && !rm && (overlap.Width != 0 || overlap.Height != 0);
               }
             );
 
-            if (a.Count != 0) {
+            if (crashed.Count != 0) {
               Score += Multiplier * 20;
               ++Multiplier;
 
               remove.Add(ast);
-              remove.AddRange(a);
+              remove.AddRange(crashed);
 
               Power += 4;
 
@@ -272,7 +272,7 @@ namespace BlockDefense.Classes {
                 Power = 100;
             }
 
-            r = Shields.Find(
+            shield = Shields.Find(
               delegate(Sprite s) {
                 overlap = Rectangle.Intersect(s.Bounds, ast.Bounds);
 
@@ -280,8 +280,8 @@ namespace BlockDefense.Classes {
               }
             );
 
-            if (r != null) {
-              remove.Add(r);
+            if (shield != null) {
+              remove.Add(shield);
               remove.Add(ast);
 
               // A shield hit halves the multiplier with integer division, for example 5 becomes 2.
