@@ -49,7 +49,7 @@ namespace BlockDefense.Classes
         {
             // Draws at scale 1 with no rotation; Depth only affects order under a depth-sorting
             // SpriteSortMode.
-            spriteBatch.Draw(Texture, Location, null, Color.White, 0f, Vector2.Zero, new Vector2(1f), SpriteEffects.None, Depth);
+            spriteBatch.Draw(Texture, Location, null, Color.White, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, Depth);
         }
 
         /// <summary>
