@@ -208,9 +208,6 @@ namespace BlockDefense.Classes {
           if (PowerTime > 2000 && gamepad.Triggers.Right > 0 && Power > 0) {
             Time = 0;
             --Power;
-
-            if (Power < 0)
-              Power = 0;
           }
 
           foreach (Asteroid ast in Asteroids) {
